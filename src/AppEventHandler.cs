@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Purchases;
-using Sounds;
 using LabCave;
 using UnityEngine;
 
@@ -585,6 +584,11 @@ public class AppEventHandler : MonoBehaviour, LabCaveMediationDelegate
 	{
         GameData.SavePlayerConnected(true);
 
+        if (!achievementsLoaded)
+        {
+            InitAchievements();
+        }
+
 		if(GameData.LoadShowingLeaderboard())
 		{
             GameData.SaveShowingLeaderboard(false);
@@ -744,7 +748,7 @@ public class AppEventHandler : MonoBehaviour, LabCaveMediationDelegate
 			}
 		}
 
-		switch(packId)
+		switch(packId.Replace(appData.BundleIdPurchases, string.Empty))
 		{
 		    case DoubleCoinsId:
                 PurchasesManager.Instance.BuyCoinsx2();

@@ -43,9 +43,8 @@ public class LCMBannerAdsManager : MonoBehaviour
 			i++;
 			yield return initialWait;
 		}
-		// i never passes 10, so this branch always runs and the banner is requested even if it
-		// never became ready.
-		if (i <= 10) {
+		// The banner is requested only once it is ready.
+		if (LabCaveMediation.isBannerReady()) {
 			LabCaveMediation.ShowBannerWithZone("banner", LabCaveMediationBannerSettings.SMART_BOTTOM);
 		}
 	}

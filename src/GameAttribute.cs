@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The state of the current run.
+/// </summary>
+public class GameAttribute : MonoBehaviour
+{
+	public static GameAttribute gameAttribute;
+
+	public bool isPlaying;
+	public bool pause;
+	public bool suspended;
+	public int life = 1;
+
+	void Awake()
+	{
+		gameAttribute = this;
+	}
+}
