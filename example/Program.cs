@@ -111,6 +111,6 @@ public static class Program
 		GameScene.Build();
 		Engine.Run(60);
 		Engine.Quit();
-		Debug.Log("Scene loaded: " + Engine.LoadedScene + "; game-center attempts saved: " + GameData.LoadPlayerConnectionAttemps());
+		Debug.Log("Scene loaded: " + Engine.LoadedScene + "; loading bar: " + GameScene.loadBar.value + "; game-center attempts saved: " + GameData.LoadPlayerConnectionAttemps());
 	}
 }
