@@ -18,10 +18,12 @@ namespace UnityEngine
 		public static void Destroy(Object obj)
 		{
 			obj.destroyed = true;
-			Engine.components.Remove(obj as Component);
 
 			if (obj is Component component)
+			{
+				Engine.components.Remove(component);
 				component.gameObject.components.Remove(component);
+			}
 			else if (obj is GameObject gameObject)
 				foreach (Component c in gameObject.components.ToArray())
 					Destroy(c);
