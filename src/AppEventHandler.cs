@@ -582,6 +582,11 @@ public class AppEventHandler : MonoBehaviour, LabCaveMediationDelegate
 
     public void OnGameCenterAuth(bool resultIsSucceeded)
 	{
+        if (!resultIsSucceeded)
+        {
+            return;
+        }
+
         GameData.SavePlayerConnected(true);
 
         if (!achievementsLoaded)

@@ -89,6 +89,7 @@ public class SoundManager : MonoBehaviour
 	float volumeNitro;
 	string currentMusicName;
 	const string mainMusicName = "MainMusic";	
+	Dictionary<Audio.Audio, IEnumerator> fades = new Dictionary<Audio.Audio, IEnumerator>();
 
 	public static SoundManager Instance
 	{
@@ -154,12 +155,26 @@ public class SoundManager : MonoBehaviour
 
 	public void FadeIn(string audioName, float fadeTime)
 	{
-		this.StartCoroutine(fadeIn(audioLibrary[audioName], fadeTime));
+		startFade(audioLibrary[audioName], fadeIn(audioLibrary[audioName], fadeTime));
 	}
 
 	public void FadeOut(string audioName, float fadeTime)
 	{
-		this.StartCoroutine(fadeOut(audioLibrary[audioName], fadeTime));
+		startFade(audioLibrary[audioName], fadeOut(audioLibrary[audioName], fadeTime));
+	}
+
+	/// <summary>
+	/// Stops the fade still running on the same audio, so that two fades don't fight over its volume.
+	/// </summary>
+	void startFade(Audio.Audio audio, IEnumerator fade)
+	{
+		IEnumerator running;
+
+		if (fades.TryGetValue(audio, out running))
+			this.StopCoroutine(running);
+
+		fades[audio] = fade;
+		this.StartCoroutine(fade);
 	}
 
 	/// <summary>
@@ -254,8 +269,9 @@ public class SoundManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Has no effect if the clip is already playing. A fadeTime of 0 makes the step infinite, so
-	/// the clip jumps straight to full volume.
+	/// A clip that isn't playing starts from silence; one that is, as after a fade-out that was
+	/// stopped, rises from its current volume. A fadeTime of 0 makes the step infinite, so the clip
+	/// jumps straight to full volume.
 	/// </summary>
 	IEnumerator fadeIn(Audio.Audio audio, float fadeTime)
     {
@@ -263,14 +279,14 @@ public class SoundManager : MonoBehaviour
 		{
 			audio.Volume = 0;
 			audio.Play();
+		}
 
-			while (audio.Volume < audio.MaxVolume)
-			{
-				// Each frame adds MaxVolume / fadeTime per second, so the fade takes about
-				// fadeTime seconds.
-				audio.Volume += audio.MaxVolume * Time.deltaTime / fadeTime;
-				yield return 0;
-			}
+		while (audio.Volume < audio.MaxVolume)
+		{
+			// Each frame adds MaxVolume / fadeTime per second, so the fade takes about
+			// fadeTime seconds.
+			audio.Volume += audio.MaxVolume * Time.deltaTime / fadeTime;
+			yield return 0;
 		}
     }
 	

@@ -129,6 +129,11 @@ namespace UnityEngine
 			StartCoroutine((IEnumerator)Engine.Call(this, methodName));
 		}
 
+		public void StopCoroutine(IEnumerator routine)
+		{
+			Engine.routines.RemoveAll(r => r.body == routine);
+		}
+
 		public void Invoke(string methodName, float time)
 		{
 			Engine.invokes.Add(new Engine.Routine { owner = this, method = methodName, time = Time.time + time });
@@ -152,7 +157,7 @@ namespace UnityEngine
 		internal static List<Component> components = new List<Component>();
 		internal static List<Routine> invokes = new List<Routine>();
 		internal static List<AsyncOperation> loads = new List<AsyncOperation>();
-		static List<Routine> routines = new List<Routine>();
+		internal static List<Routine> routines = new List<Routine>();
 		static int frame;
 
 		public static bool HasQuit { get; private set; }
@@ -193,7 +198,7 @@ namespace UnityEngine
 			{
 				if (r.owner.destroyed)
 					routines.Remove(r);
-				else if (frame >= r.frame && Time.time >= r.time)
+				else if (routines.Contains(r) && frame >= r.frame && Time.time >= r.time)
 					resume(r);
 			}
 			foreach (Routine r in invokes.Where(r => Time.time >= r.time).ToArray())

@@ -313,6 +313,15 @@ public class JobTests : GameTest
 		Assert.Equal(1f, main.Pitch);
 		Assert.False(main.IsPlaying);
 		Assert.True(other.IsPlaying);
+
+		// Pause and resume within the fade time: the fades still running give way to the new ones.
+		SoundManager.Instance.PlayPauseMusic();
+		Engine.Run(0.2f);
+		SoundManager.Instance.StopPauseMusic();
+		Engine.Run(0.6f);
+		Assert.False(main.IsPlaying);
+		Assert.True(other.IsPlaying);
+		Assert.Equal(1f, other.Volume);
 	}
 
 	[Fact]
