@@ -36,13 +36,13 @@ public class AppEventHandler : MonoBehaviour, LabCaveMediationDelegate
 
     //Notifications
     private readonly int[] NotificationsTime = new int[] {
-            (int)1 * 2 * 24 * 3600, //2 days
-            (int)1 * 5 * 24 * 3600, //5 days
-            (int)1 * 7 * 24 * 3600, //7 days
-            (int)1 * 15 * 24 * 3600,//15 days
+            2 * 24 * 3600, //2 days
+            5 * 24 * 3600, //5 days
+            7 * 24 * 3600, //7 days
+            15 * 24 * 3600,//15 days
             2074000,
-            (int)1 * 30 * 24 * 3600,//30 days
-            (int)1 * 60 * 24 * 3600//60 days
+            30 * 24 * 3600,//30 days
+            60 * 24 * 3600//60 days
         };
     private string[] NotificationsText;
     private string FreeGiftText;
@@ -183,7 +183,7 @@ public class AppEventHandler : MonoBehaviour, LabCaveMediationDelegate
 
         TranslationsManager tm = TranslationsManager.Instance;
 
-        NotificationsText = new string[7];
+        NotificationsText = new string[NotificationsTime.Length];
 
 		NotificationsText[0] = tm.GetTranslationWithFullId("NOTIFICACIONES/NOTIFICACION_01");
 		NotificationsText[1] = tm.GetTranslationWithFullId("NOTIFICACIONES/NOTIFICACION_02");
