@@ -882,7 +882,7 @@ public class AppEventHandler : MonoBehaviour, LabCaveMediationDelegate
         }
         else
         {
-            Dialog dialog = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_42"),Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_43"));
+            Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_42"),Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_43"));
         }
     }
 
@@ -1101,7 +1101,7 @@ public class AppEventHandler : MonoBehaviour, LabCaveMediationDelegate
     private void callErrorLCMAd()
     {
         errorLCMAd = false;
-        Dialog dialog = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
+        Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
     }
 
     public void OnError(string description, LabCaveMediation.AdTypes type, string zoneId)
